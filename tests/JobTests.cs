@@ -120,7 +120,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Grab_PullsTheEnemyToTheHands()
+    public void GrabAnEnemy()
     {
         Transform enemy = Grab();
         Assert.Same(Player.transform, enemy.parent);
