@@ -4,6 +4,7 @@ using UnityEngine;
 
 // The host: loads the scene "play", then runs it on typed commands, one a line, and prints a status
 // line after each.
+
 // A fixed seed, so that a round plays the same each time.
 UnityEngine.Random.InitState(1);
 PlayScene.Load();

@@ -147,7 +147,7 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        internal virtual Component Clone(GameObject owner)
+        internal Component Clone(GameObject owner)
         {
             var c = (Component)MemberwiseClone();
             c.gameObject = owner;
