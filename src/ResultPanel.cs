@@ -73,7 +73,7 @@ public class ResultPanel : MonoBehaviour
                         print(i);
                         GameObject go = Resources.Load("head/head_" + (i + 1)) as GameObject;
                         GameObject go1 = Instantiate(go);
-                        if (headParent != null && headParent.GetChild(0) != null)
+                        if (headParent != null && headParent.childCount > 0)
                         {
                             Transform t = headParent.GetChild(0);
                             Destroy(t.gameObject);

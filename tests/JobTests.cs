@@ -226,6 +226,16 @@ public class JobTests
         Assert.Equal(Math.Max(offered, 0), SDKManager._instance.skinLockNum);
     }
 
+    [Fact]
+    public void SkinOfferWithNoHeadYet()
+    {
+        Transform heads = Find("HeadParent").transform;
+        heads.GetChild(0).SetParent(null);
+        ShowResult("2");
+        Assert.Equal(1, heads.childCount);
+        Assert.Equal(1, SDKManager._instance.skinLockNum);
+    }
+
     [Theory]
     [InlineData("2", "ShowVideoAd(4)")]
     [InlineData("3", "setInterstitial(4)")]
