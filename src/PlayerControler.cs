@@ -141,16 +141,16 @@ public class PlayerControler : MonoBehaviour
             }
         }
 
-        RaycastHit ray1;
-        Vector3 ss;
+        RaycastHit hit;
+        Vector3 rayOrigin;
         //生成射线
-        ss = new Vector3(transform.position.x, transform.position.y + 0.8f, transform.position.z);
+        rayOrigin = new Vector3(transform.position.x, transform.position.y + 0.8f, transform.position.z);
         // The ray starts 0.8 above the feet and reaches 1 unit. Only the direction of the vector
         // matters, not its 1.2 length.
-        if (Physics.Raycast(ss, transform.forward * 1.2f, out ray1, 1f))
+        if (Physics.Raycast(rayOrigin, transform.forward * 1.2f, out hit, 1f))
         {
             //检测是否碰撞到目标
-            if (ray1.transform.tag.Equals("enemy") && Input.GetMouseButtonDown(0) && transform.childCount < 3 && ray1.transform.childCount < 3 && !isThrow)
+            if (hit.transform.tag.Equals("enemy") && Input.GetMouseButtonDown(0) && transform.childCount < 3 && hit.transform.childCount < 3 && !isThrow)
             {
                 // Range(1,11) yields 1 to 10. With 9, 8 of 10 grabs succeed. With 11, set by
                 // AddLevelCall, every grab succeeds.
@@ -160,7 +160,7 @@ public class PlayerControler : MonoBehaviour
                     animator.SetInteger("isrun", 2);
                     animator.SetInteger("isrun2", 0);
                     //抓取
-                    Scoop(ray1.transform);
+                    Scoop(hit.transform);
                 }
             }
         }
@@ -181,7 +181,7 @@ public class PlayerControler : MonoBehaviour
         {
             UIControler.instence.failPanel.SetActive(true);
         }
-        Debug.DrawRay(ss, transform.forward * 1.2f, Color.red);
+        Debug.DrawRay(rayOrigin, transform.forward * 1.2f, Color.red);
     }
 
     //抓取
