@@ -19,7 +19,7 @@ public class PlayerControler : MonoBehaviour
     private bool isTriggerClick;
 
     //触发双击捕捉
-    private bool isTriggerDublueClick;
+    private bool isTriggerDoubleClick;
 
     //是否需要使敌人动画
     private bool isEnemyAnim;
@@ -127,7 +127,7 @@ public class PlayerControler : MonoBehaviour
             {
                 // A second tap within the double-click window throws the held enemy instead of
                 // just arming the window.
-                if (isTriggerDublueClick)
+                if (isTriggerDoubleClick)
                 {
                     clickTimer = 0;
                     isThrow = true;
@@ -135,7 +135,7 @@ public class PlayerControler : MonoBehaviour
                     animator.SetInteger("isrun2", 1);
                     Invoke("ThrowComplete", 0.2f);
                     isTriggerClick = false;
-                    isTriggerDublueClick = false;
+                    isTriggerDoubleClick = false;
                 }
                 isTriggerClick = true;
             }
@@ -279,13 +279,13 @@ public class PlayerControler : MonoBehaviour
         clickTimer++;
         if (clickTimer < 40)
         {
-            isTriggerDublueClick = true;
+            isTriggerDoubleClick = true;
         }
         else if (clickTimer >= 40)
         {
             clickTimer = 0;
             isTriggerClick = false;
-            isTriggerDublueClick = false;
+            isTriggerDoubleClick = false;
         }
     }
 
